@@ -55,7 +55,7 @@ The records are written back as XML to standard output, the result to standard e
         /// <param name="data">The records; presort replaces them with the sorted ones.</param>
         /// <param name="fields">For component, the field names handed to ValidateUSComponent.</param>
         /// <returns>The result of the job, the results of each record's lookup added up.</returns>
-        internal static Result Run(String job, ref DataSet data, String[] fields)
+        private static Result Run(String job, ref DataSet data, String[] fields)
         {
             DataTable table = data.Tables[0];
             String key = job.StartsWith("contact") || job.StartsWith("seasonal") ? "CNTCTKEY" : "ADDRKEY";

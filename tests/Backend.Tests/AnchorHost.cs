@@ -21,18 +21,19 @@ namespace Welririx.Tests
     {
         public static readonly String Root = FindRoot();
         private readonly Process _server;
+        private readonly String _folder;
 
         public AnchorHost()
         {
-            String folder = Path.Combine(Path.GetTempPath(), "backend-tests-" + Guid.NewGuid().ToString("N"));
-            _server = Process.Start(new ProcessStartInfo("python3", String.Format("\"{0}\" host \"{1}\" 8089", Path.Combine(Root, "stubs", "anchor.py"), folder)) { UseShellExecute = false });
+            _folder = Path.Combine(Path.GetTempPath(), "backend-tests-" + Guid.NewGuid().ToString("N"));
+            _server = Process.Start(new ProcessStartInfo("python3", String.Format("\"{0}\" host \"{1}\" 8089", Path.Combine(Root, "stubs", "anchor.py"), _folder)) { UseShellExecute = false });
 
             for (int i = 0; i < 100 && !Listening(); i++)
             {
                 Thread.Sleep(100);
             }
 
-            Environment.CurrentDirectory = folder;
+            Environment.CurrentDirectory = _folder;
         }
 
         /// <summary>
@@ -81,6 +82,7 @@ namespace Welririx.Tests
         public void Dispose()
         {
             _server.Kill();
+            Directory.Delete(_folder, true);
         }
 
         private static bool Listening()
