@@ -51,11 +51,12 @@ namespace Welririx.Tests
         }
 
         [Fact]
-        public void SeasonalAddressIsStandardized()
+        public void SeasonalAddressIsStandardizedOrMarkedFailed()
         {
-            DataRow row = Run(1, "seasonal", "contacts.xml").Rows[0];
+            DataTable table = Run(1, "seasonal", "contacts.xml");
 
-            Assert.Equal(new object[] { "77 OCEAN DR", "MIAMI BEACH", "FL", "77", "1", "500 w. washington boulevard" }, Values(row, "SEASADDR1", "SEASCITY", "SEASSTATE", "SEASDPC", "SEASCASSVER", "ADDR1"));
+            Assert.Equal(new object[] { "77 OCEAN DR", "MIAMI BEACH", "FL", "77", "1", "500 w. washington boulevard" }, Values(table.Rows[0], "SEASADDR1", "SEASCITY", "SEASSTATE", "SEASDPC", "SEASCASSVER", "ADDR1"));
+            Assert.Equal(new object[] { "F", "Could not validate address.  Return Code: 30", DBNull.Value, DBNull.Value }, Values(table.Rows[1], "SEASCASSVALIDATIONSTATUS", "SEASCASSVALIDATIONDESC", "CASSVALIDATIONSTATUS", "CASSVALIDATIONDESC"));
         }
 
         [Fact]

@@ -155,5 +155,19 @@ namespace Welririx.Core.Business
             get { return Convert.ToInt32(GetProperty("SEASCASSVER")); }
             set { SetProperty("SEASCASSVER", value); }
         }
+
+        /// <summary>Gets or sets the SEASCASSVALIDATIONSTATUS column.</summary>
+        public String SeasCassValidationStatus
+        {
+            get { return GetString("SEASCASSVALIDATIONSTATUS"); }
+            set { SetProperty("SEASCASSVALIDATIONSTATUS", value); }
+        }
+
+        /// <summary>Gets or sets the SEASCASSVALIDATIONDESC column.</summary>
+        public String SeasCassValidationDescription
+        {
+            get { return GetString("SEASCASSVALIDATIONDESC"); }
+            set { SetProperty("SEASCASSVALIDATIONDESC", value); }
+        }
     }
 }

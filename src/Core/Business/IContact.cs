@@ -66,5 +66,11 @@ namespace Welririx.Core.Business
 
         /// <summary>Gets or sets the CASS version of the seasonal address: 1 when validated.</summary>
         int SeasonalCASSVersion { get; set; }
+
+        /// <summary>Gets or sets the CASS validation status of the seasonal address: F when the validation failed.</summary>
+        String SeasCassValidationStatus { get; set; }
+
+        /// <summary>Gets or sets the reason for the CASS validation status of the seasonal address.</summary>
+        String SeasCassValidationDescription { get; set; }
     }
 }

@@ -868,14 +868,14 @@ namespace Welririx.Resources
                 }
                 else
                 {
-                    contact.CassValidationStatus = "F";
+                    contact.SeasCassValidationStatus = "F";
                     if (Error.Length > 50)
                     {
-                        contact.CassValidationDescription = Error.Substring(0, 50);
+                        contact.SeasCassValidationDescription = Error.Substring(0, 50);
                     }
                     else
                     {
-                        contact.CassValidationDescription = Error;
+                        contact.SeasCassValidationDescription = Error;
                     }
 
                     result = GetAddressException();
