@@ -37,12 +37,13 @@ namespace Welririx.Tests
         [Theory]
         [InlineData("WELRIRIX8/NetworkAccess", "User", "", "Error 11: System failed to connect to the Server with provided credentials")]
         [InlineData("CASS/Anchor", "AddressValidationBatchFilePath", "/anchor/missing.bat", "Error 10: Failed to execute batch process on server.  Exit code is 2. See log for output.")]
+        [InlineData("CASS/Anchor", "InputFilePath", "/missing/cass-in.csv", "Error 14: UNHANDLED exception occurred in WriteRemoteInputFile(). Could not find a part of the path \"{0}/\\\\localhost/missing/cass-in.csv\".")]
         public void BatchFailsWhenTheServerCannotBeReachedOrItsJobFails(String element, String name, String value, String result)
         {
             Tuple<int, DataSet, String> run = Start("addresses", "addresses.xml", element, name, value);
 
             Assert.Equal(1, run.Item1);
-            Assert.Equal(result, run.Item3);
+            Assert.Equal(String.Format(result, Environment.CurrentDirectory), run.Item3);
             Assert.Equal("", run.Item2.Tables[0].Rows[0]["CASSISVALID"]);
         }
 

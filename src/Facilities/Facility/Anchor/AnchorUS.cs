@@ -1493,10 +1493,11 @@ namespace Welririx.Resources
             {
                 WindowsIdentity identity = new WindowsIdentity(token);
                 WindowsImpersonationContext context = identity.Impersonate();
-                StreamWriter remoteFileWriter = new StreamWriter(remoteFilePath);
+                StreamWriter remoteFileWriter = null;
 
                 try
                 {
+                    remoteFileWriter = new StreamWriter(remoteFilePath);
                     DataRow row = null;
                     for (int i = indexStart; i < (indexStart + batchSize) && i < inputData.Rows.Count; i++)
                     {
@@ -1530,7 +1531,10 @@ namespace Welririx.Resources
                 }
                 finally
                 {
-                    remoteFileWriter.Close();
+                    if (remoteFileWriter != null)
+                    {
+                        remoteFileWriter.Close();
+                    }
 
                     context.Undo();
 
