@@ -1461,6 +1461,11 @@ namespace Welririx.Resources
 
                 identity.Dispose();
             }
+            else
+            {
+                return new Result(AnchorUSResultCodes.FAILEDBatchProcessLogon, SeverityLevel,
+                    "System failed to connect to the Server with provided credentials");
+            }
 
             ServerApplication.LogEntry(LOG_SOURCE, ResultSeverity.Information, 0, "Finished Execution of the anchor CASS Server");
 
@@ -2152,6 +2157,11 @@ namespace Welririx.Resources
                 }
 
                 identity.Dispose();
+            }
+            else
+            {
+                return new Result(AnchorUSResultCodes.FAILEDBatchProcessLogon, SeverityLevel,
+                    "System failed to connect to the Server with provided credentials");
             }
 
             ServerApplication.LogEntry(LOG_SOURCE, ResultSeverity.Information, 0, "Finished Deletion of the Remote Files");
