@@ -1494,7 +1494,7 @@ namespace Welririx.Resources
 
             ServerApplication.LogEntry(LOG_SOURCE, ResultSeverity.Information, 0, "Started Creation/Writing of the Remote Files");
 
-            if (LogonUser(_remoteUserName, _remoteDomain, _remotePassword, 2, 0, ref token))
+            if (LogonUser(_remoteUserName, _remoteDomain, _remotePassword, LOGON_TYPE_INTERACTIVE, LOGON_TYPE_PROVIDER_DEFAULT, ref token))
             {
                 WindowsIdentity identity = new WindowsIdentity(token);
                 WindowsImpersonationContext context = identity.Impersonate();
