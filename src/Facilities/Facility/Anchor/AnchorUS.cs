@@ -47,7 +47,7 @@ namespace Welririx.Resources
         private NetworkAccessConfigElement _netAccessConfig;
 
         private static bool _debugMode = false;
-        private static int _debugModeResultCode = Convert.ToInt32(5L);
+        private static int _debugModeResultCode = 5;
 
         [DllImport("advapi32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
         public static extern bool LogonUser(String userName, String domain, String passWord, int logonType, int logonProvider, ref IntPtr accessToken);
@@ -275,18 +275,18 @@ namespace Welririx.Resources
             int standardAddressLookupResults = 0, LookupResult = 0;
 
             ServerApplication.LogEntry(LOG_SOURCE, ResultSeverity.Information, 0,
-                String.Concat("Started ValidateWithAddressPro"));
+                "Started ValidateWithAddressPro");
 
             AnchorSoftwareAddressing anchorSoftwareAddressing = new AnchorSoftwareAddressing();
             anchorSoftwareAddressing.Url = URL;
 
             ServerApplication.LogEntry(LOG_SOURCE, ResultSeverity.Information, 0,
-                String.Concat("Calling StandardAddressLookup"));
+                "Calling StandardAddressLookup");
 
             standardAddressLookupResults = anchorSoftwareAddressing.StandardAddressLookup(inAddress, out LookupResult, out outAddress);
 
             ServerApplication.LogEntry(LOG_SOURCE, ResultSeverity.Information, 0,
-                String.Concat("Returning from StandardAddressLookup"));
+                "Returning from StandardAddressLookup");
 
             if (standardAddressLookupResults == 0)  // All other responses indicate an exception occurred
             {
@@ -302,7 +302,7 @@ namespace Welririx.Resources
                         // Check DPVA Value
                         if (!String.IsNullOrWhiteSpace(_validDPVAValues) && _validDPVAValues.Contains(outAddress.DPVA) == false)
                         {
-                            Error = "Could not validate address.  DPVA Value: " + outAddress.DPVA.ToString();
+                            Error = "Could not validate address.  DPVA Value: " + outAddress.DPVA;
                             result = GetAddressException();
                         }
                     }
@@ -325,7 +325,7 @@ namespace Welririx.Resources
             }
 
             ServerApplication.LogEntry(LOG_SOURCE, ResultSeverity.Information, 0,
-                String.Concat("Finished ValidateWithAddressPro"));
+                "Finished ValidateWithAddressPro");
 
             return result;
         }
@@ -428,7 +428,7 @@ namespace Welririx.Resources
 
                 StandardOutputAddress outAddress = new StandardOutputAddress();
 
-                result += ValidateWithAddressPro(inAddress, ref outAddress); ;
+                result += ValidateWithAddressPro(inAddress, ref outAddress);
 
                 if (result.IsSuccess)
                 {
@@ -1920,8 +1920,7 @@ namespace Welririx.Resources
                                 dataRow["SendCopiesQuantity"] = currentRow[14];
                                 dataRow["SortSequence"] = currentRow[19];
                                 dataRow["Status"] = "F";
-                                String cassFootnote = "Unable to validate.";
-                                dataRow["Status.Code"] = cassFootnote;
+                                dataRow["Status.Code"] = "Unable to validate.";
 
                                 outputExceptionData.Rows.Add(dataRow);
                             }
