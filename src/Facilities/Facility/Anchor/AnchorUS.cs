@@ -119,7 +119,7 @@ namespace Welririx.Resources
             /// <summary>
             /// An error occurred while writing the input file on the batch process server.
             /// </summary>
-            public const long ErrorWritingRemoteInputFule = 14L;
+            public const long ErrorWritingRemoteInputFile = 14L;
             /// <summary>
             /// An error occurred loading the address validation results into the interim staging table based on the request type choice provided.
             /// </summary>
@@ -1368,16 +1368,16 @@ namespace Welririx.Resources
         {
             const String LOG_SOURCE = "AnchorUSComponent:RunRemoteAnchorJob()";
 
-            String domain = ServerApplication.SysConfig.NetworkAccessDomain + @"\" + ServerApplication.SysConfig.NetworkAccessUser;
+            String domainUser = ServerApplication.SysConfig.NetworkAccessDomain + @"\" + ServerApplication.SysConfig.NetworkAccessUser;
             String password = ServerApplication.SysConfig.NetworkAccessPassword;
             String filePath = Path.Combine(ServerApplication.Path, @"bin\PAExec.exe");
 
             //enable run as the anchor process user so file permissions work properly
-            string commandArgs = String.Format(@"\\{0} {1} -u ""{2}"" -p ""{3}"" ""{4}""", _host, _paexecArgs, domain, password, batchFilePath);
+            string commandArgs = String.Format(@"\\{0} {1} -u ""{2}"" -p ""{3}"" ""{4}""", _host, _paexecArgs, domainUser, password, batchFilePath);
 
             if (ServerApplication.IsLogging(ResultSeverity.Information))
             {
-                string commandArgsLog = String.Format(@"\\{0} {1} -u ""{2}"" -p ""{3}"" ""{4}""", _host, _paexecArgs, domain, "**********", batchFilePath);
+                string commandArgsLog = String.Format(@"\\{0} {1} -u ""{2}"" -p ""{3}"" ""{4}""", _host, _paexecArgs, domainUser, "**********", batchFilePath);
                 ServerApplication.LogEntry(LOG_SOURCE, ResultSeverity.Information, 0, "Executing: " + filePath + " " + commandArgsLog);
             }
 
@@ -1531,7 +1531,7 @@ namespace Welririx.Resources
                 }
                 catch (Exception error)
                 {
-                    result += new Result(AnchorUSResultCodes.ErrorWritingRemoteInputFule, SeverityLevel,
+                    result += new Result(AnchorUSResultCodes.ErrorWritingRemoteInputFile, SeverityLevel,
                         "UNHANDLED exception occurred in WriteRemoteInputFile(). " + error.Message, error);
                 }
                 finally
